@@ -8,7 +8,7 @@ public class GameManager : MonoBehaviour
     [SerializeField] AK.Wwise.Event _akPlayMenuButton;
     [SerializeField] AK.Wwise.Event _akPlayWin;
     
-    public bool tristanMode = false;
+    public bool melderexMode = false;
     [SerializeField] string mainSceneName;
     [SerializeField] float finishTime;
     [SerializeField] TMP_Text timerText;

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Car : MonoBehaviour
+{
+    public float Drunkness { get; private set; }
+
+    public void IncreaseDrunkness(int amount)
+    {
+        Drunkness += amount;
+    }
+}
