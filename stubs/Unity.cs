@@ -8,8 +8,8 @@ using System.Reflection;
 namespace UnityEngine;
 
 public class SerializeField : Attribute { }
-public class HeaderAttribute(string header) : Attribute { }
-public class RangeAttribute(float min, float max) : Attribute { }
+public class HeaderAttribute(string header) : Attribute { public readonly string header = header; }
+public class RangeAttribute(float min, float max) : Attribute { public readonly float min = min, max = max; }
 public class CreateAssetMenuAttribute : Attribute { public string menuName; }
 
 public class Object
