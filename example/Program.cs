@@ -46,30 +46,28 @@ void Race(bool crash)
 
     var car = Add<Car>("Car");
     var body = car.gameObject.AddComponent<Rigidbody2D>();
-    Engine.Set(car.gameObject.AddComponent<StyleChecker>(), "styleActions", new[] { Action("Drift") });
-    var actions = new[] { Action("Front hit"), Action("Side hit"), Action("Back hit") };
-    var sides = new Dictionary<HitBehaviour, Vector3>();
-    foreach (var (side, offset) in new[] { ('F', new Vector3(0, 1, 0)), ('L', new Vector3(-0.5f, 0, 0)), ('R', new Vector3(0.5f, 0, 0)), ('B', new Vector3(0, -1, 0)) })
+    Engine.Set(car.gameObject.AddComponent<StyleChecker>(), "styleActions", new[] { Action() });
+    var actions = new[] { Action(), Action(), Action() };
+    var sides = new List<HitBehaviour>();
+    foreach (var side in "FLRB")
     {
         var hit = Add<HitBehaviour>("Side " + side);
         Engine.Set(hit, "side", side);
         Engine.Set(hit, "styleActions", actions);
         Engine.Set(hit, "Explosion", explosion);
         Engine.Set(hit, "LooseImage", lose);
-        sides[hit] = offset;
+        sides.Add(hit);
     }
     var camera = Add<Camera>("Main Camera");
     Engine.Set(camera.gameObject.AddComponent<CamFollow>(), "target", car.transform);
 
-    // The physics engine's part: the car, and the sides it carries, move by its velocity.
+    // The physics engine's part: the car moves by its velocity.
     void Drive(int frames)
     {
         for (int i = 0; i < frames; i++)
         {
             Engine.Frame(0.1f);
             car.transform.position += (Vector3)body.linearVelocity * Time.deltaTime;
-            foreach (var (hit, offset) in sides)
-                hit.transform.position = car.transform.position + offset;
         }
     }
 
@@ -79,15 +77,14 @@ void Race(bool crash)
     Drive(5);
     Debug.Log($"Drifted 30 degrees off its nose: style {meter.styleScore:F0}");
     car.transform.rotation = Quaternion.identity;
-    foreach (var hit in sides.Keys)
+    foreach (var hit in sides)
     {
         hit.OnTriggerEnter2D(Contact("Cone", "Hittable"));
-        var copy = Object.FindFirstObjectByType<DestroyOnFinish>();
-        Debug.Log($"{copy.gameObject.name} made at {copy.transform.position}");
+        Debug.Log(Object.FindFirstObjectByType<DestroyOnFinish>().gameObject.name + " made");
         Drive(6);
-        Debug.Log($"{copy.gameObject.name} gone: {Object.FindFirstObjectByType<DestroyOnFinish>() == null}");
+        Debug.Log("Explosion gone: " + (Object.FindFirstObjectByType<DestroyOnFinish>() == null));
     }
-    var front = Object.FindFirstObjectByType<HitBehaviour>();
+    var front = sides[0];
     front.OnTriggerEnter2D(Contact("Beer", "Beer"));
     manager.DrinkBeer(2);
     if (crash)
@@ -126,11 +123,6 @@ static (GameManager, TMP_Text, Image) Manager(float finishTime)
     return (manager, timer, win);
 }
 
-static StyleAction Action(string name)
-{
-    var action = ScriptableObject.CreateInstance<StyleAction>();
-    action.actionName = name;
-    return action;
-}
+static StyleAction Action() => ScriptableObject.CreateInstance<StyleAction>();
 
 static Collider2D Contact(string name, string tag) => new GameObject(name) { tag = tag }.AddComponent<Collider2D>();
