@@ -35,7 +35,8 @@ public class GameManager : MonoBehaviour
         // F0 rounds to whole seconds, so 2.6 shows as 3.
         timerText.text = finishTime.ToString("F0");
 
-        if (finishTime < 0)
+        // Win stops time, so it runs once.
+        if (finishTime < 0 && Time.timeScale > 0)
         {
             Win();
         }

@@ -197,6 +197,8 @@ public class GameTests
         Assert.Contains("_akPlayWin posted on Manager", Log());
         Assert.True(win.gameObject.activeSelf);
         Assert.Equal(0f, Time.timeScale);
+        Engine.Frame(1);
+        Assert.DoesNotContain("_akPlayWin", Log());
     }
 
     [Fact]
