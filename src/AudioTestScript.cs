@@ -19,6 +19,7 @@ public class AudioTestScript : MonoBehaviour
     [SerializeField] AK.Wwise.Event _akStopDrift;
 
     public bool _hasCrashed;
+    public bool _isDrifting;
     public float _timer;
     public float _timeToCrash = 5f;
 
@@ -43,12 +44,16 @@ public class AudioTestScript : MonoBehaviour
 
         if (_timer > _timeToCrash + 3f)
         {
-            // Posted again every frame while the timer is between the two thresholds.
-            _akPlayDrift.Post(gameObject);
+            if (!_isDrifting)
+            {
+                _akPlayDrift.Post(gameObject);
+                _isDrifting = true;
+            }
             if (_timer > _timeToCrash + 6f)
             {
                 _akStopDrift.Post(gameObject);
                 _akPlayCrash.Post(gameObject);
+                _isDrifting = false;
                 // _hasCrashed stays true, so later cycles skip the first crash and the engine
                 // stop.
                 _timer = 0f;
