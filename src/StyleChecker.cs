@@ -34,11 +34,11 @@ public class StyleChecker : MonoBehaviour
 
     void Update()
     {
-        float styleChange = GetSlipAngle(_rb);
+        float slipAngle = GetSlipAngle(_rb);
 
         // Both bounds are exclusive. For example, 30° scores and 50° does not. StyleMeter's
         // cooldown limits how often this actually scores.
-        if (styleChange > slipAngleThreshold && styleChange < maxAngleThreshold)
+        if (slipAngle > slipAngleThreshold && slipAngle < maxAngleThreshold)
         {
             _styleMeter.AddStyle(styleActions[0]);
         }
