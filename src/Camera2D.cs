@@ -28,8 +28,7 @@ public class Camera2D : MonoBehaviour
         // camera.
         Vector3
             centerOffset = areaPosition - Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, viewportPoint.z));
-        Vector3 newPos = transform.position + centerOffset;
-        transform.position = newPos;
+        transform.position += centerOffset;
     }
 
     public void LateUpdate()
